@@ -1,0 +1,187 @@
+using UnityEngine;
+using System.Collections.Generic;
+
+/// <summary>
+/// Process-wide singleton holding the layout, the current grid, the tile geometry, the clock and
+/// the score.
+/// </summary>
+public sealed class MahjongManager {
+	public const	int			COUNT_OF_DYNAMIC_COMPONENTS						= 10;
+	
+	public const 	float		TILE_WIDTH										= 110.0f;
+	public const 	float		TILE_HEIGHT										= 150.0f;
+	public const 	float		TILE_DEPTH										= 40.0f;
+
+	public const	float		Z_OFFSET_TILES									= 0.0f;
+	public const	float		Z_OFFSET_SYMBOLS								= -1.0f;
+	public const	float		Z_OFFSET_XY_SHADOWS								= 2.0f;
+	public const	float		Z_OFFSET_SHADOWS								= -0.7f;
+	public const	float		Z_OFFSET_TARGETS								= -0.5f;
+	public const	float		Z_OFFSET_RESTCOUNTS								= -2.0f;
+
+	public const 	float		MAHJONG_UPDATE_PARTIALLY_SELECTED_TIME_OFF		= 0.5f;
+	public const 	float		MAHJONG_UPDATE_FULLY_SELECTED_TIME_OFF			= 0.75f;
+	
+	/// <summary>
+	/// Tile centres in world space, read by tile index for mouse picking.
+	/// </summary>
+	public 			List< Vector3 >
+								tilesWorldCenterCache							{ get; private set; }
+	
+	public 			int			l_rows											{ get; private set; }
+	public 			int			l_cols											{ get; private set; }
+	
+	public 			float		l_xInc											{ get; private set; }
+	public 			float		l_yInc											{ get; private set; }
+	public 			float		l_zInc											{ get; private set; }
+	public 			float		l_xStart										{ get; private set; }
+	public 			float		l_yStart										{ get; private set; }
+	public 			float		l_zStart										{ get; private set; }
+	
+	public 			MahjongLayout
+								mahjongLayout									{ get; private set; }
+	
+	private 		MahjongGrid	_mahjongGrid;
+	
+	private			float		startTime;
+	private			float		currentTime;
+	private			float		pauseTime;
+
+	private			int			score;
+
+
+	public 			MahjongGrid mahjongGrid
+	{
+		get
+		{
+			return _mahjongGrid;
+		}
+		
+		set
+		{
+			_mahjongGrid		= value;
+			
+			OnMahjongGridChanged();
+			
+			// Set after any grid assignment and never cleared.
+			isFirstLayoutPlayed = true;
+		}
+	}
+
+	
+	public			bool		isFirstLayoutPlayed								{ get; private set; }
+
+
+	//
+	// Constructor / destructor
+	//
+	private MahjongManager()
+	{
+		tilesWorldCenterCache 	= new List< Vector3 >();
+		l_rows					= 0;
+		l_cols					= 0;
+		l_xInc					= 0.0f;
+		l_yInc					= 0.0f;
+		l_zInc					= 0.0f;
+		l_xStart				= 0.0f;
+		l_yStart				= 0.0f;
+		l_zStart				= 0.0f;
+		
+		isFirstLayoutPlayed		= false;
+		
+		ResetTime();
+		
+		mahjongLayout			= new MahjongLayout();
+	}
+
+	public void ResetScore()
+	{
+		score = 0;
+	}
+
+	public int GetCurrentScore()
+	{
+		return score;
+	}
+
+	/// <summary>
+	/// The score is clamped at 0, so large penalties such as the undo halving never make it
+	/// negative.
+	/// </summary>
+	public void AddToScore( int p_value ) 
+	{
+		score += p_value;
+
+		if( score < 0 )
+		{
+			score = 0;
+		}
+	}
+	
+	public void ResetTime() {
+		// pauseTime is set to a non-zero value, so a new game starts paused until the first pair.
+		pauseTime	= startTime = Time.time;
+		
+		currentTime	= 0;
+	}
+	
+	public void UpdateTime() {
+		// pauseTime is 0 only while running; a pause that starts exactly at Time.time 0 would be
+		// read as running.
+		if ( pauseTime == 0.0f )
+		{
+			currentTime = Time.time - startTime;
+		}
+	}
+
+	public float GetCurrentTime() {
+		return currentTime;
+	}
+
+	public void PauseTime( bool p_isPause )
+	{
+		if (p_isPause) 
+		{
+			pauseTime = Time.time;
+		}
+		else if( pauseTime != 0.0f ) 
+		{
+			// Shifts the start forward by the paused span. Started at 10, paused at 30 and resumed
+			// at 50, the new start is 30, so the elapsed time continues from 20.
+			startTime = Time.time - ( pauseTime - startTime );
+			
+			pauseTime = 0.0f;
+		}
+		
+		UpdateTime();
+	}
+
+	public void OnMahjongGridChanged()
+	{
+		l_rows		= _mahjongGrid.getCountOfRows();
+		l_cols		= _mahjongGrid.getCountOfCols();
+		
+		// A half tile is used as the step. The y step is negative, so rows go down the screen, and
+		// the start is centred: for 10 columns, xStart = -0.5 * 10 * 55 = -275.
+		l_xInc		= 0.5f * TILE_WIDTH;
+		l_yInc		= -0.5f * TILE_HEIGHT;
+		l_zInc		= -TILE_DEPTH;
+		
+		l_xStart	= -0.5f * l_cols * l_xInc;
+		l_yStart	= -0.5f * l_rows * l_yInc;
+		l_zStart	= 0.0f;
+	}
+
+	//
+	// Singleton specific code
+	//
+	public static MahjongManager Instance
+	{
+		get { return instance; }
+	}
+	public static void Destroy()
+	{
+		instance = null;
+	}
+	static MahjongManager instance = new MahjongManager();
+}

@@ -1,0 +1,25 @@
+using UnityEngine;
+
+public class MessageMahjongEventNewUndo : IMessage
+{
+    public int tile1;
+    public int tile2;
+
+    // Private so it can't be constructed
+    private MessageMahjongEventNewUndo()
+    {
+
+    }
+
+    private static MessageMahjongEventNewUndo instance = new MessageMahjongEventNewUndo();
+
+    /// <summary>
+    /// Both tiles are written onto the shared instance. A later Create replaces both of them.
+    /// </summary>
+    public static MessageMahjongEventNewUndo Create(int p_tile1, int p_tile2)
+    {
+        instance.tile1 = p_tile1;
+        instance.tile2 = p_tile2;
+        return instance;
+    }
+}
