@@ -322,7 +322,7 @@ public class MahjongInputManagementBehaviour
                                                                                 l_my,
                                                                                 MahjongManager.MAHJONG_UPDATE_FULLY_SELECTED_TIME_OFF,
                                                                                 100000.0f,
-                                                                                MahjongManager.MAHJONG_UPDATE_FULLY_SELECTED_TIME_OFF,
+                                                                                MahjongManager.MAHJONG_UPDATE_PARTIALLY_SELECTED_TIME_OFF,
                                                                                 100000.0f,
                                                                                 0.5f,
                                                                                 0.6f,

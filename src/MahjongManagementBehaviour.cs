@@ -51,8 +51,8 @@ public class	MahjongManagementBehaviour
 
 		if( m_type == typeof( MessageLoadNewGameLayout ) )
 		{
-			// Inputs stay disabled here; something else must re-enable them once the new grid is
-			// ready.
+			// Inputs stay disabled until the new grid is ready to be played
+			// (CreateNewMahjongGridFromCurrentLayout enables them).
 			MessageDispatcher.Instance.postMessage( MessageDisableInputs.Create() );
 
 			MessageLoadNewGameLayout l_msg = (MessageLoadNewGameLayout) ( p_msg as MessageLoadNewGameLayout );
@@ -137,6 +137,7 @@ public class	MahjongManagementBehaviour
 		
 		l_manager.ResetTime();
 		l_manager.ResetScore();
+		_comboList.Clear();
 
 		MahjongGrid			l_mahjongGrid			= new MahjongGrid( false );
 		
@@ -147,6 +148,7 @@ public class	MahjongManagementBehaviour
 		l_dispatcher.postMessage( MessageInitializeGameComponents.Create() );
 		l_dispatcher.postMessage( MessageComputeNewGameShadows.Create() );
 		l_dispatcher.postMessage( MessageMahjongGridReadyToBePlayed.Create() );
+		l_dispatcher.postMessage( MessageEnableInputs.Create() );
 
 		StatisticEntry.Difficulty l_current_diff = UserPreferences.GetCurrentDifficulty();
 

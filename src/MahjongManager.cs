@@ -170,6 +170,13 @@ public sealed class MahjongManager {
 		l_xStart	= -0.5f * l_cols * l_xInc;
 		l_yStart	= -0.5f * l_rows * l_yInc;
 		l_zStart	= 0.0f;
+
+		// Each tile's centre, where RestCountBehaviour puts its badge, for the picking by index.
+		tilesWorldCenterCache.Clear();
+		for( int i = 0 ; i < _mahjongGrid.getCountOfTiles() ; ++i )
+		{
+			tilesWorldCenterCache.Add( new Vector3( l_xStart + l_xInc * _mahjongGrid.getXOfTileAt( i ), l_yStart + l_yInc * _mahjongGrid.getYOfTileAt( i ), l_zStart + l_zInc * _mahjongGrid.getZOfTileAt( i ) ) );
+		}
 	}
 
 	//

@@ -384,9 +384,9 @@ public class RestCountBehaviour : MonoBehaviour, IRendering, IMessageObserver
 		p_material.SetColor("_Color", new Color(1.0f, 1.0f, 1.0f, fadeCoef));
 		
 		// A board whose userFloat4 is below 1 never got past the hidden start, so it is hidden at
-		// once. Otherwise it is hidden when evolution reaches FADE_DURATION.
+		// once. Otherwise it is hidden when evolution reaches 1, its alpha having faded to 0.
 		if (p_currentBoard.userFloat4 < 1.0f ||
-			evolution >= FADE_DURATION)
+			evolution >= 1.0f)
 		{
 			// Resets the stored values so a reused board starts its fade from zero.
 			p_currentBoard.isReadyToBeActivated = false;

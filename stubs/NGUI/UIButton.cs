@@ -1,0 +1,7 @@
+// Stand-in for the NGUI UIButton: a clickable widget (clicks come as messages, see
+// UIEventListener).
+using UnityEngine;
+
+public class UIButton : MonoBehaviour
+{
+}

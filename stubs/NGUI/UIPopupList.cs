@@ -1,0 +1,10 @@
+// Stand-in for the NGUI UIPopupList: a drop-down list of texts and the one chosen.
+using System.Collections.Generic;
+using UnityEngine;
+
+public class UIPopupList : MonoBehaviour
+{
+    public List<string> items = new List<string>();
+
+    public string value { get; set; }
+}
