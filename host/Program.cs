@@ -164,7 +164,8 @@ public static class Program
     }
 
     /// <summary>
-    /// Prints each active panel with its active labels, then the bottom information line.
+    /// Prints each active panel with its active labels (and their color when not white) and shown
+    /// textures, then the bottom information line.
     /// </summary>
     private static void Show()
     {
@@ -179,7 +180,16 @@ public static class Program
                 {
                     if (label.gameObject.activeInHierarchy)
                     {
-                        Console.WriteLine("  " + label.gameObject.name + ": " + label.text);
+                        Color c = label.color;
+                        Console.WriteLine("  " + label.gameObject.name + ": " + label.text + (c.r < 1f || c.g < 1f || c.b < 1f
+                            ? string.Format(CultureInfo.InvariantCulture, " (color {0:0.00} {1:0.00} {2:0.00})", c.r, c.g, c.b) : string.Empty));
+                    }
+                }
+                foreach (UITexture texture in go.GetComponentsInChildren<UITexture>())
+                {
+                    if (texture.gameObject.activeInHierarchy && texture.mainTexture != null)
+                    {
+                        Console.WriteLine("  " + texture.gameObject.name + ": texture " + texture.mainTexture.name);
                     }
                 }
             }
@@ -188,7 +198,9 @@ public static class Program
     }
 
     /// <summary>
-    /// Prints each remaining tile: index, type, value, grid x, y, z and its centre on screen.
+    /// Prints each remaining tile: index, type, value, grid x, y, z, its centre on screen and what
+    /// is shown on it (hovered, selected, advice, the rest count badge); then the count of shadow
+    /// quads drawn.
     /// </summary>
     private static void Board()
     {
@@ -198,15 +210,32 @@ public static class Program
             Console.WriteLine("no board");
             return;
         }
+        // A shown badge's quad is centred 2 units in front of its tile's centre
+        List<Vector3> badges = new List<Vector3>();
+        foreach (GameObject go in Engine.AllGameObjects)
+        {
+            if (go.name == "dynamic rest count" && go.activeInHierarchy)
+            {
+                Vector3[] quad = go.GetComponent<MeshFilter>().mesh.vertices;
+                badges.Add((quad[0] + quad[3]) * 0.5f);
+            }
+        }
         for (int i = 0; i < grid.getCountOfTiles(); i++)
         {
             if (!grid.isTileAssociated(i))
             {
-                Vector3 screen = ScreenPosition(MahjongManager.Instance.tilesWorldCenterCache[i]);
+                Vector3 centre = MahjongManager.Instance.tilesWorldCenterCache[i];
+                Vector3 screen = ScreenPosition(centre);
+                bool badge = badges.Exists(b => Mathf.Abs(b.x - centre.x) + Mathf.Abs(b.y - centre.y) + Mathf.Abs(b.z + 2 - centre.z) < 0.1f);
                 Console.WriteLine(string.Format(CultureInfo.InvariantCulture, "tile {0} type {1} value {2} x {3} y {4} z {5} screen {6:0} {7:0}",
                     i, grid.getTypeOfTileAt(i), grid.getValueOfTileAt(i),
-                    grid.getXOfTileAt(i), grid.getYOfTileAt(i), grid.getZOfTileAt(i), screen.x, screen.y));
+                    grid.getXOfTileAt(i), grid.getYOfTileAt(i), grid.getZOfTileAt(i), screen.x, screen.y)
+                    + (grid.isTilePartiallySelected(i) ? " hovered" : "") + (grid.isTileFullySelected(i) ? " selected" : "")
+                    + (grid.isTileAdvice(i) ? " advice" : "") + (badge ? " badge" : ""));
             }
         }
+        // Unused quads of the shadow mesh collapse onto one vertex
+        int[] triangles = Find("Static shadows").GetComponent<MeshFilter>().mesh.triangles;
+        Console.WriteLine("shadow quads " + Enumerable.Range(0, triangles.Length / 6).Count(q => triangles[6 * q] != triangles[6 * q + 1]));
     }
 }

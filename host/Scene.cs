@@ -141,6 +141,7 @@ public static class Scene
         dialogChangeTheme.mainToolBar = toolbar;
         GameObject combos = Panel("changeThemePanelCombos");
         dialogChangeTheme.playerCombo = Make("playerCombo", combos).AddComponent<UIPopupList>();
+        dialogChangeTheme.playerCombo.eventReceiver = changeTheme;
 
         GameObject player = Panel("selectPlayerPanel");
         DialogCreatePlayer dialogPlayer = player.AddComponent<DialogCreatePlayer>();

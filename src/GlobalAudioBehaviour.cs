@@ -111,7 +111,7 @@ public class GlobalAudioBehaviour: MonoBehaviour, IMessageObserver {
             _timeBeforeNextRandomFX -= Time.deltaTime;
             if (_timeBeforeNextRandomFX < 0.0f) {
                 // When the delay is over, play a random background fx
-                float r = GlobalUtils.GetRandom(0, 100) / 100.0f - 0.5f;
+                float r = GlobalUtils.GetRandom(0, 100) / 100.0f + 0.5f;
                 _timeBeforeNextRandomFX = TIME_BETWEEN_RANDOM_FX * r;
                 string resourceName = GlobalUtils.GetRandomThemeObjectIdentifier(ThemeStructure.BACKGROUND_FX_PREFIX, ThemeStructure.BACKGROUND_FX_COUNT);
                 if (resourceName != null) {

@@ -1,5 +1,5 @@
-// Stand-in for the NGUI UISlider (NGUI 2): a value 0..1; a change sends functionName with the new
-// value to eventReceiver.
+// Stand-in for the NGUI UISlider (NGUI 2): a value 0..1; a change, and Start, send functionName
+// with the value to eventReceiver.
 using UnityEngine;
 
 public class UISlider : MonoBehaviour
@@ -7,6 +7,14 @@ public class UISlider : MonoBehaviour
     public GameObject eventReceiver;
     public string functionName = "OnSliderChange";
     private float rawValue = 1f;
+
+    /// <summary>
+    /// Sends the value once even if unchanged, as NGUI 2 does, so the receiver shows it.
+    /// </summary>
+    void Start()
+    {
+        Send();
+    }
 
     /// <summary>
     /// Clamped to 0..1 (below 0.001 is 0); a change is sent to eventReceiver.
@@ -24,11 +32,16 @@ public class UISlider : MonoBehaviour
             if (val != rawValue)
             {
                 rawValue = val;
-                if (eventReceiver != null && !string.IsNullOrEmpty(functionName))
-                {
-                    eventReceiver.SendMessage(functionName, rawValue, SendMessageOptions.DontRequireReceiver);
-                }
+                Send();
             }
+        }
+    }
+
+    private void Send()
+    {
+        if (eventReceiver != null && !string.IsNullOrEmpty(functionName))
+        {
+            eventReceiver.SendMessage(functionName, rawValue, SendMessageOptions.DontRequireReceiver);
         }
     }
 

@@ -4,8 +4,8 @@ using System.Linq;
 using Xunit;
 
 /// <summary>
-/// Rules of the board (layout text, free tiles, matching, deals, undo, advice, shadows) and of the
-/// message queue, by direct calls.
+/// Rules of the board (layout text, free tiles, matching, deals, undo, advice, shadows), of the
+/// scoring, shuffles and clock of a game, and of the message queue, by direct calls.
 /// </summary>
 [Collection("Engine")]
 public class BoardTests
@@ -197,6 +197,100 @@ public class BoardTests
         // A tile lying across the lower half of tile 0 and the upper half of tile 2.
         MahjongGrid below = Build("X....X\n.\nX\n.\n-\n.\nX\n.\n", 1);
         Assert.Equal(new[] { 0, 0, 0x2600, 0 }, Enumerable.Range(0, 4).Select(below.getShadowMasks).ToArray());
+    }
+
+    /// <summary>
+    /// A new game of the current layout in the scene the in-process tests share; returns its
+    /// game management.
+    /// </summary>
+    private static MahjongManagementBehaviour NewGame()
+    {
+        MahjongManagementBehaviour management = ToolbarScene.Objects.First(go => go.name == "Global").GetComponent<MahjongManagementBehaviour>();
+        MessageDispatcher.Instance.postMessage(MessageCreateNewGameFromCurrentLayout.Create(11));
+        MessageDispatcher.Instance.dispatchMessages();
+        return management;
+    }
+
+    /// <summary>
+    /// The score of a new game of the whole tile set after a pair of each face { type, value }
+    /// (value 0: any) in turn; then a new game of the scene's layout again.
+    /// </summary>
+    private static int Score(params int[][] p_faces)
+    {
+        NewGame();
+        MahjongGrid grid = Build(Shipped("asian", "dragon"), 11);
+        MahjongManager.Instance.mahjongGrid = grid;
+        List<int> unused = Enumerable.Range(0, 144).ToList();
+        foreach (int[] face in p_faces)
+        {
+            int[] pair = unused.Where(i => grid.getTypeOfTileAt(i) == face[0] && (face[1] == 0 || grid.getValueOfTileAt(i) == face[1])).Take(2).ToArray();
+            unused.RemoveAll(pair.Contains);
+            MessageDispatcher.Instance.postMessage(MessageMahjongEventNewAssociation.Create(pair[0], pair[1]));
+            MessageDispatcher.Instance.dispatchMessages();
+        }
+        int score = MahjongManager.Instance.GetCurrentScore();
+        NewGame();
+        return score;
+    }
+
+    [Fact]
+    public void PairsScoreTwoWhileTheComboGoesOnAndTheComboIsScoredWhenAPairBreaksIt()
+    {
+        // Rising values: pairs * 3^pairs within one type, pairs * 2^pairs across types.
+        Assert.Equal(2 + 2 + 2 + 81, Score(new[] { 1, 3 }, new[] { 1, 4 }, new[] { 1, 5 }, new[] { 2, 9 }));
+        Assert.Equal(2 + 2 + 2 + 24, Score(new[] { 1, 3 }, new[] { 2, 4 }, new[] { 3, 5 }, new[] { 2, 9 }));
+        // Two pairs of one kind: type 5 3000, type 6 1000 with equal values else 500.
+        Assert.Equal(2 + 2 + 3000, Score(new[] { 5, 0 }, new[] { 5, 0 }, new[] { 1, 1 }));
+        Assert.Equal(2 + 2 + 1000, Score(new[] { 6, 2 }, new[] { 6, 2 }, new[] { 1, 1 }));
+        Assert.Equal(2 + 2 + 500, Score(new[] { 6, 1 }, new[] { 6, 2 }, new[] { 1, 1 }));
+        // Standard tiles of one value: 3, and a third pair starts a new combo.
+        Assert.Equal(2 + 2 + 3 + 2, Score(new[] { 1, 5 }, new[] { 2, 5 }, new[] { 3, 5 }, new[] { 1, 1 }));
+    }
+
+    [Fact]
+    public void ANewGameAllowsTenShufflesInNoviceOneInNormalNoneInExpert()
+    {
+        try
+        {
+            foreach (StatisticEntry.Difficulty difficulty in new[] { StatisticEntry.Difficulty.DIFFICULTY_NOVICE, StatisticEntry.Difficulty.DIFFICULTY_NORMAL, StatisticEntry.Difficulty.DIFFICULTY_EXPERT })
+            {
+                UnityEngine.PlayerPrefs.SetInt("currentDifficulty", (int)difficulty);
+                Assert.Equal(new[] { 10, 1, 0 }[(int)difficulty], NewGame().countOfShuffles);
+            }
+        }
+        finally
+        {
+            UnityEngine.PlayerPrefs.SetInt("currentDifficulty", (int)StatisticEntry.Difficulty.DIFFICULTY_NORMAL);
+            NewGame();
+        }
+    }
+
+    /// <summary>
+    /// The game clock after p_frames frames.
+    /// </summary>
+    private static float Clock(int p_frames)
+    {
+        for (int i = 0; i < p_frames; i++)
+        {
+            UnityEngine.Engine.Frame();
+        }
+        MahjongManager.Instance.UpdateTime();
+        return MahjongManager.Instance.GetCurrentTime();
+    }
+
+    [Fact]
+    public void ClockStartsAtTheFirstPairAndStandsStillWhilePaused()
+    {
+        MahjongManager manager = MahjongManager.Instance;
+        Clock(1);
+        manager.ResetTime();
+        Assert.Equal(0f, Clock(30), 3);
+        manager.PauseTime(false);
+        Assert.Equal(1f, Clock(30), 3);
+        manager.PauseTime(true);
+        Assert.Equal(1f, Clock(60), 3);
+        manager.PauseTime(false);
+        Assert.Equal(2f, Clock(30), 3);
     }
 
     private class Ping : IMessage { public int n; }

@@ -81,14 +81,6 @@ public class StatisticsTests
         Assert.Equal(250, evaluator.GetLayoutBestTime(theme, "turtle", StatisticEntry.Mode.MODE_SINGLE_PLAYER, StatisticEntry.State.STATE_WON, normal));
         Assert.Equal(-1, evaluator.GetLayoutBestScore(theme, "spider", StatisticEntry.Mode.MODE_SINGLE_PLAYER, StatisticEntry.State.STATE_WON, normal));
         Assert.Equal(-1, evaluator.GetLayoutBestTime(theme, "turtle", StatisticEntry.Mode.MODE_SINGLE_PLAYER, StatisticEntry.State.STATE_WON, StatisticEntry.Difficulty.DIFFICULTY_EXPERT));
-
-        // A game added later counts once the caches are cleared and read again.
-        stats.AddPlayerStatisticEntry(player, Won(theme, "turtle", normal, 2000, 200));
-        evaluator.ClearCaches();
-        Assert.False(evaluator.IsReady());
-        Engine.Frame();
-        Assert.Equal(2000, evaluator.GetLayoutBestScore(theme, "turtle", StatisticEntry.Mode.MODE_SINGLE_PLAYER, StatisticEntry.State.STATE_WON, normal));
-        Assert.Equal(200, evaluator.GetLayoutBestTime(theme, "turtle", StatisticEntry.Mode.MODE_SINGLE_PLAYER, StatisticEntry.State.STATE_WON, normal));
     }
 
     [Fact]

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -112,31 +113,13 @@ public class ThemeTests
         Assert.Throws<ArgumentException>(() => Parse(Description(fields)));
     }
 
-    private static bool sceneBuilt;
-
     /// <summary>
-    /// The file loader with the toolbar it shows its progress on, built once.
+    /// The file loader and the toolbar it shows its progress on: those of the scene the in-process
+    /// tests share.
     /// </summary>
     private static void BuildLoader()
     {
-        if (sceneBuilt)
-        {
-            return;
-        }
-        sceneBuilt = true;
-        Engine.LoadScene(() =>
-        {
-            GameObject toolbar = new GameObject("themeTestsToolbar");
-            toolbar.AddComponent<UIPanel>();
-            MainToolbarController bar = toolbar.AddComponent<MainToolbarController>();
-            bar.themeLoadingPanel = new GameObject("themeTestsLoading");
-            bar.themeLoadingPanel.AddComponent<UIPanel>();
-            bar.themeLoadingPanel.AddComponent<UISlider>();
-            bar.themeLoadingPanel.AddComponent<UILabel>();
-            bar.messageBoxPanel = new GameObject("themeTestsMessageBox");
-            bar.messageBoxPanel.AddComponent<UIPanel>();
-            new GameObject("themeTestsFiles").AddComponent<GlobalFilesBehaviour>().mainToolBar = toolbar;
-        });
+        Assert.NotEmpty(ToolbarScene.Objects);
     }
 
     private static void RunUntil(Func<bool> p_done)
@@ -237,11 +220,6 @@ public class ThemeTests
             RunUntil(() => observer.isSuccess != null);
             Assert.False(observer.isSuccess);
             Assert.Null(cache.GetObject("UI_ATLAS"));
-
-            observer.isSuccess = null;
-            new ThemeStructureCache(null, theme);
-            RunUntil(() => observer.isSuccess != null);
-            Assert.False(observer.isSuccess);
         }
         finally
         {

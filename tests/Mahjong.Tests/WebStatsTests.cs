@@ -33,7 +33,7 @@ public class WebStatsTests
         port = new Uri(GlobalUtils.WEB_SERVER_STATS_URL).Port;
 
         UserPreferences.CreateAllPlayers();
-        new GameObject("web").AddComponent<GlobalWebServerBehaviour>();
+        Assert.NotEmpty(ToolbarScene.Objects);
     }
 
     private static WebServerStatsUsingPlayer.State? RunUntilDone(WebServerStatsUsingPlayer p_request, Func<WebServerStatsUsingPlayer.State?> p_state)
