@@ -66,11 +66,18 @@ public class StatsServer
             {
                 return; // stopped
             }
-            string body = new StreamReader(context.Request.InputStream).ReadToEnd();
-            byte[] answer = Encoding.UTF8.GetBytes(Answer(HttpUtility.ParseQueryString(body)));
-            context.Response.ContentType = "text/plain";
-            context.Response.OutputStream.Write(answer, 0, answer.Length);
-            context.Response.Close();
+            try
+            {
+                string body = new StreamReader(context.Request.InputStream).ReadToEnd();
+                byte[] answer = Encoding.UTF8.GetBytes(Answer(HttpUtility.ParseQueryString(body)));
+                context.Response.ContentType = "text/plain";
+                context.Response.OutputStream.Write(answer, 0, answer.Length);
+                context.Response.Close();
+            }
+            catch (Exception)
+            {
+                // the game aborted the request (MessageWebServerAbort), or the server stopped, before the answer was written
+            }
         }
     }
 

@@ -155,7 +155,7 @@ public class ToolbarSceneTests : IClassFixture<ToolbarScene>
         return scene.First(go => go.name == p_name);
     }
 
-    public static void Frames(int p_count)
+    internal static void Frames(int p_count)
     {
         for (int i = 0; i < p_count; i++)
         {
