@@ -165,7 +165,7 @@ public static class Program
 
     /// <summary>
     /// Prints each active panel with its active labels (and their color when not white) and shown
-    /// textures, then the bottom information line.
+    /// textures, each sound and particle system playing, then the bottom information line.
     /// </summary>
     private static void Show()
     {
@@ -192,6 +192,20 @@ public static class Program
                         Console.WriteLine("  " + texture.gameObject.name + ": texture " + texture.mainTexture.name);
                     }
                 }
+            }
+        }
+        // What the audio device and the renderer would play
+        foreach (GameObject go in Engine.AllGameObjects.ToList())
+        {
+            AudioSource source = go.GetComponent<AudioSource>();
+            if (source != null && go.activeInHierarchy && source.isPlaying)
+            {
+                Console.WriteLine("sound " + go.name + ": " + source.clip.name);
+            }
+            ParticleSystem particles = go.GetComponent<ParticleSystem>();
+            if (particles != null && go.activeInHierarchy && particles.particleCount > 0)
+            {
+                Console.WriteLine("particles " + go.name);
             }
         }
         Console.WriteLine("bottom line: " + (bottom.activeInHierarchy ? bottom.GetComponent<UILabel>().text : string.Empty));

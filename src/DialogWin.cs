@@ -221,6 +221,10 @@ public class DialogWin : MonoBehaviour
                                                                 this.workingPlayerId,
                                                                 OnBestPerformancesForLayoutReady);
             this.webServerStatsBestPerformances.DoUpdate();
+
+            // The server is back: the games kept while offline are sent too.
+            if (WebServerStatsUPLOAD_UNPOSTED_STATISTICS.hasUnpostedData)
+                new WebServerStatsUPLOAD_UNPOSTED_STATISTICS().DoUpdate();
         }
         else
         {

@@ -112,6 +112,9 @@ public class GlobalBehaviour : MonoBehaviour, IMessageObserver {
             _gameSession = new WebServerStatsADD_GAME_SESSION();
             _gameSession.DoUpdate();
         }
+
+        // The games kept while offline are sent again.
+        new WebServerStatsUPLOAD_UNPOSTED_STATISTICS().DoUpdate();
     }
 
     /// <summary>

@@ -630,6 +630,9 @@ public class MainToolbarController : MonoBehaviour, IMessageObserver
 		{
 			int i = infos.Count - 1;
 			
+			// Shown first: the label and its UILocalize are only found on an active line.
+			bottomInformationLine.SetActive(true);
+			
 			// Hack that allow to localize
 			UILocalize localize = bottomInformationLine.GetComponentInChildren<UILocalize>();
 			// Clearing the UILocalize key stops it from overwriting ready-made text; otherwise the
@@ -652,8 +655,6 @@ public class MainToolbarController : MonoBehaviour, IMessageObserver
 			}
 			
 			// End hack
-			
-			bottomInformationLine.SetActive(true);
 			
 			PanelTweenAlpha(new Pair<GameObject, GameObject>(bottomInformationLine, null), 1.0f);
 		}

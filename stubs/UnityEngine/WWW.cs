@@ -135,11 +135,11 @@ namespace UnityEngine
         }
 
         /// <summary>
-        /// The data as an audio clip: null unless it is a WAV file.
+        /// The data as an audio clip named after its file: null unless it is a WAV file.
         /// </summary>
         public AudioClip GetAudioClip(bool p_threeD)
         {
-            return AudioClip.FromWav(string.Empty, bytes);
+            return AudioClip.FromWav(Path.GetFileName(url), bytes);
         }
 
         /// <summary>

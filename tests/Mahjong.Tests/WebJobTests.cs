@@ -146,4 +146,40 @@ public class WebJobTests
             Directory.Delete(data, true);
         }
     }
+
+    [Fact]
+    public void AGameKeptWhileOfflineIsSentAtTheNextStartWithTheServerUp()
+    {
+        string data = HostRun.NewDataFolder();
+        string url = FreeUrl(out int port);
+        StatsServer server = new StatsServer();
+        try
+        {
+            string total;
+            using (HostSession host = new HostSession(url, data))
+            {
+                host.Send(FirstGame);
+                total = Regex.Match(host.WinGame(), @"recapText: .* = ([\d,]+)").Groups[1].Value.Replace(",", "");
+                host.Send("wait 2");
+                host.Finish("quit\n");
+            }
+            server.Start(port);
+            using (HostSession host = new HostSession(url, data))
+            {
+                Assert.Contains("bottom line: Sending saved statistics: 1 of 1", host.Send("frames 30\nwait 1"));
+                host.Finish("wait 2\nquit\n");
+            }
+            Assert.False(File.Exists(Path.Combine(data, "statistics_to_send.txt")));
+
+            // The server has the kept game: it is the world's best on its layout.
+            string key = Regex.Match(Post(url, new Dictionary<string, string> { { "type", "CREATE_PLAYER" } }), "player_key=(\\w+)").Groups[1].Value;
+            Assert.Contains("best_score=" + total + "\n", Post(url, new Dictionary<string, string> { { "type", "TYPE_PLAYER_BEST_AND_RANK_SCORE_AND_TIME_FOR_LAYOUT" },
+                { "player_key", key }, { "difficulty", "DIFFICULTY_NORMAL" }, { "theme", "asian" }, { "layout", "pagoda" } }));
+        }
+        finally
+        {
+            server.Stop();
+            Directory.Delete(data, true);
+        }
+    }
 }

@@ -131,4 +131,47 @@ public class WebStatsTests
         read = new WebServerStatsTYPE_PLAYER_BEST_AND_RANK_SCORE_AND_TIME_FOR_LAYOUT(normal, theme, "bridge", player, s => state = s);
         Assert.Equal(WebServerStatsUsingPlayer.State.NOK_NO_SERVER_OR_NO_CONNECTION, RunUntilDone(read, () => state));
     }
+
+    [Fact]
+    public void AKeptGameTheServerRefusesStaysWithTheRestAndTheFlagClearsOnlyWhenAllAreSent()
+    {
+        string path = GlobalUtils.GetStatisticsToSendLatterOnPath();
+        string refusedPlayer = UserPreferences.IDENTIFIER_PLAYER_3;
+        PlayerDefinition pd = UserPreferences.GetPlayerDefinition(refusedPlayer);
+        pd.SetPlayerKey("key-the-server-never-gave");
+        UserPreferences.UpdatePlayerDefinition(refusedPlayer, pd);
+        string[] lines = { refusedPlayer + GlobalUtils.INNER_STRING_SEPARATOR + Won("future", 700, 90),
+                           UserPreferences.IDENTIFIER_PLAYER_0 + GlobalUtils.INNER_STRING_SEPARATOR + Won("future", 800, 80) };
+        File.WriteAllLines(path, lines);
+
+        StatsServer server = new StatsServer();
+        server.Start(port);
+        try
+        {
+            Upload();
+            Assert.Equal(lines, File.ReadAllLines(path));
+            Assert.True(WebServerStatsUPLOAD_UNPOSTED_STATISTICS.hasUnpostedData);
+
+            pd.SetPlayerKey(string.Empty);
+            UserPreferences.UpdatePlayerDefinition(refusedPlayer, pd);
+            Upload();
+            Assert.False(File.Exists(path));
+            Assert.False(WebServerStatsUPLOAD_UNPOSTED_STATISTICS.hasUnpostedData);
+        }
+        finally
+        {
+            server.Stop();
+        }
+    }
+
+    private static void Upload()
+    {
+        new WebServerStatsUPLOAD_UNPOSTED_STATISTICS().DoUpdate();
+        for (int i = 0; i < 200; i++)
+        {
+            MessageDispatcher.Instance.dispatchMessages();
+            Engine.Frame();
+            Thread.Sleep(5);
+        }
+    }
 }
