@@ -34,8 +34,8 @@ public abstract class AsyncTask
 	
 	protected void SetTaskDone (bool p_isSuccess)
 	{
-		isDone = true;
 		isSuccess = p_isSuccess;
+		isDone = true;
 	}
 	
 	/// <summary>

@@ -8,8 +8,7 @@ using UnityEngine;
 public sealed class GlobalFilesBehaviour : MonoBehaviour, IMessageObserver
 {
     /// <summary>
-    /// Optional. When it is left unset, _mainToolBar stays null and Update will fail as soon as an
-    /// element is queued.
+    /// Optional. When it is left unset, _mainToolBar stays null and no download progress is shown.
     /// </summary>
     public GameObject       mainToolBar     ;
     private MainToolbarController   _mainToolBar    ;
@@ -109,6 +108,10 @@ public sealed class GlobalFilesBehaviour : MonoBehaviour, IMessageObserver
     {
         // First continue to download file if any in loading queue
         ContinueDownloadingFiles();
+        if (_mainToolBar == null)
+        {
+            return;
+        }
         // This is read after ContinueDownloadingFiles, so an element removed this frame is already
         // out of the count.
         int countOfElementsToDownload = list.GetCountOfElementsToDownload();
@@ -358,7 +361,7 @@ public sealed class GlobalFilesBehaviour : MonoBehaviour, IMessageObserver
                                 {
                                     yield return null;
                                 }
-                                if (p_wwwip.www.error != null)
+                                if (p_wwwip.www != null && p_wwwip.www.error != null)
                                 {
                                     Debug.Log("onAsynchronouslyLoadFile p_wwwip.www.error != null. Failed to download: " + p_wwwip.www.url);
                                 }
@@ -377,7 +380,7 @@ public sealed class GlobalFilesBehaviour : MonoBehaviour, IMessageObserver
                             {
                                 yield return null;
                             }
-                            if (p_wwwip.www.error != null)
+                            if (p_wwwip.www != null && p_wwwip.www.error != null)
                             {
                                 Debug.Log("onAsynchronouslyLoadFile p_wwwip.www.error != null. Failed to download: "+p_wwwip.www.url);
                             }
@@ -420,6 +423,12 @@ public sealed class GlobalFilesBehaviour : MonoBehaviour, IMessageObserver
                                     while (p_wwwip.www != null && !p_wwwip.www.isDone)
                                     {
                                         yield return null;
+                                    }
+                                    // Aborted: ContinueDownloadingFiles has released the www and
+                                    // the element, and the abort is reported below.
+                                    if (p_wwwip.www == null)
+                                    {
+                                        break;
                                     }
                                     // Reads the head element directly, because the coroutine only
                                     // ever runs for elementCurrentlyDownloaded.

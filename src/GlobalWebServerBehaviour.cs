@@ -126,6 +126,7 @@ public class GlobalWebServerBehaviour : MonoBehaviour, IMessageObserver
                     }
                 }
             }
+            www.Dispose();
         }
     }
 }

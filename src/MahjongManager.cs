@@ -119,16 +119,15 @@ public sealed class MahjongManager {
 	}
 	
 	public void ResetTime() {
-		// pauseTime is set to a non-zero value, so a new game starts paused until the first pair.
+		// pauseTime is set to the time, so a new game starts paused until the first pair.
 		pauseTime	= startTime = Time.time;
 		
 		currentTime	= 0;
 	}
 	
 	public void UpdateTime() {
-		// pauseTime is 0 only while running; a pause that starts exactly at Time.time 0 would be
-		// read as running.
-		if ( pauseTime == 0.0f )
+		// pauseTime is negative only while running.
+		if ( pauseTime < 0.0f )
 		{
 			currentTime = Time.time - startTime;
 		}
@@ -142,15 +141,19 @@ public sealed class MahjongManager {
 	{
 		if (p_isPause) 
 		{
-			pauseTime = Time.time;
+			// A second pause keeps the time of the first one.
+			if ( pauseTime < 0.0f )
+			{
+				pauseTime = Time.time;
+			}
 		}
-		else if( pauseTime != 0.0f ) 
+		else if( pauseTime >= 0.0f ) 
 		{
 			// Shifts the start forward by the paused span. Started at 10, paused at 30 and resumed
 			// at 50, the new start is 30, so the elapsed time continues from 20.
 			startTime = Time.time - ( pauseTime - startTime );
 			
-			pauseTime = 0.0f;
+			pauseTime = -1.0f;
 		}
 		
 		UpdateTime();

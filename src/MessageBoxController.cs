@@ -70,9 +70,11 @@ public class MessageBoxController : MonoBehaviour
 		
 		if (callback != null)
 		{
-			callback(true);
-			// Cleared after use so a second click cannot fire the callback again.
+			// Cleared before use so a second click cannot fire the callback again, and a callback
+			// that opens another dialog here keeps that dialog's callback.
+			System.Action<bool> l_callback = callback;
 			callback = null;
+			l_callback(true);
 		}
 	}
 	
@@ -83,8 +85,9 @@ public class MessageBoxController : MonoBehaviour
 		
 		if (callback != null)
 		{
-			callback(false);
+			System.Action<bool> l_callback = callback;
 			callback = null;
+			l_callback(false);
 		}
 	}
 	

@@ -73,7 +73,8 @@ public class ScoreAndTime : MonoBehaviour, IMessageObserver
 			OnScoreUpdated(0);
 			OnTimeUpdated(0);
 			
-			// Reset avatar
+			// Reset avatar, releasing the last one's texture
+			Destroy(avatarTexture.mainTexture);
 			avatarTexture.mainTexture = null;
 			// Load avatar
 			StartCoroutine(UpdateAvatarTexture());
@@ -112,11 +113,13 @@ public class ScoreAndTime : MonoBehaviour, IMessageObserver
 				WWW l_www = new WWW(l_photoPath);
 				
 				yield return l_www;
+				// Each read of l_www.texture makes a new texture, so it is read once.
+				Texture2D l_texture = l_www.error == null ? l_www.texture : null;
 				// Images 32 pixels wide or smaller are rejected and the avatar stays hidden.
-				if (l_www.error == null && l_www.texture != null && l_www.texture.width > 32)
+				if (l_texture != null && l_texture.width > 32)
 				{
 					avatarTexture.gameObject.SetActive(true);
-					avatarTexture.mainTexture = l_www.texture;
+					avatarTexture.mainTexture = l_texture;
 				}
 			}
 		}

@@ -209,7 +209,7 @@ public class ShadowBehaviour : MonoBehaviour, IRendering, IMessageObserver
 		int shadowsCount			= 0;
 		
 		// shadowsCount counts vertices, four per quad, so the limit is compared against
-		// MAX_SHADOW_QUADS * 4.
+		// MAX_SHADOW_QUADS * 4, before each quad.
 		for (int n=0, nbTiles=grid.getCountOfTiles(), maxIndex=MAX_SHADOW_QUADS*4 ; n<nbTiles && shadowsCount<maxIndex ; n++)
 		{
 			int mask 					= grid.getShadowMasks(n);
@@ -233,7 +233,7 @@ public class ShadowBehaviour : MonoBehaviour, IRendering, IMessageObserver
 			// quads
 			float uvWidth				= UV_WIDTH;
 			
-			if (shadow1 > 0)
+			if (shadow1 > 0 && shadowsCount < maxIndex)
 			{
 				float u 				= UV_SHADOWS_U[shadow1];
 				float v 				= UV_SHADOWS_V[shadow1];
@@ -245,7 +245,7 @@ public class ShadowBehaviour : MonoBehaviour, IRendering, IMessageObserver
 				arrayUVDiffuseShadowsStatic[shadowsCount].Set(u, v);					arrayVerticesShadowsStatic[shadowsCount++].Set(l_xTranslation-_l_xInc, l_yTranslation+_l_yInc, l_zTranslation);
 				arrayUVDiffuseShadowsStatic[shadowsCount].Set(u+uvWidth, v);			arrayVerticesShadowsStatic[shadowsCount++].Set(l_xTranslation, l_yTranslation+_l_yInc, l_zTranslation);
 			}
-			if (shadow2 > 0)
+			if (shadow2 > 0 && shadowsCount < maxIndex)
 			{
 				float u 				= UV_SHADOWS_U[shadow2];
 				float v 				= UV_SHADOWS_V[shadow2];
@@ -255,7 +255,7 @@ public class ShadowBehaviour : MonoBehaviour, IRendering, IMessageObserver
 				arrayUVDiffuseShadowsStatic[shadowsCount].Set(u, v);					arrayVerticesShadowsStatic[shadowsCount++].Set(l_xTranslation, l_yTranslation+_l_yInc, l_zTranslation);
 				arrayUVDiffuseShadowsStatic[shadowsCount].Set(u+uvWidth, v);			arrayVerticesShadowsStatic[shadowsCount++].Set(l_xTranslation+_l_xInc, l_yTranslation+_l_yInc, l_zTranslation);
 			}
-			if (shadow3 > 0)
+			if (shadow3 > 0 && shadowsCount < maxIndex)
 			{
 				float u 				= UV_SHADOWS_U[shadow3];
 				float v 				= UV_SHADOWS_V[shadow3];
@@ -265,7 +265,7 @@ public class ShadowBehaviour : MonoBehaviour, IRendering, IMessageObserver
 				arrayUVDiffuseShadowsStatic[shadowsCount].Set(u, v);					arrayVerticesShadowsStatic[shadowsCount++].Set(l_xTranslation-_l_xInc, l_yTranslation, l_zTranslation);
 				arrayUVDiffuseShadowsStatic[shadowsCount].Set(u+uvWidth, v);			arrayVerticesShadowsStatic[shadowsCount++].Set(l_xTranslation, l_yTranslation, l_zTranslation);
 			}
-			if (shadow4 > 0)
+			if (shadow4 > 0 && shadowsCount < maxIndex)
 			{
 				float u 				= UV_SHADOWS_U[shadow4];
 				float v 				= UV_SHADOWS_V[shadow4];

@@ -21,5 +21,13 @@ namespace UnityEngine
         public static void DontDestroyOnLoad(Object p_target)
         {
         }
+
+        /// <summary>
+        /// Frees an asset. The stand-in's textures are plain managed memory, which the garbage
+        /// collector frees, so there is nothing to do.
+        /// </summary>
+        public static void Destroy(Object p_target)
+        {
+        }
     }
 }

@@ -197,6 +197,16 @@ public class BoardTests
         // A tile lying across the lower half of tile 0 and the upper half of tile 2.
         MahjongGrid below = Build("X....X\n.\nX\n.\n-\n.\nX\n.\n", 1);
         Assert.Equal(new[] { 0, 0, 0x2600, 0 }, Enumerable.Range(0, 4).Select(below.getShadowMasks).ToArray());
+
+        // 72 tiles, each with a tile across its upper-left quadrant: 216 quads, the mesh holds 200.
+        string rows = string.Concat(Enumerable.Repeat(".X...X...X...X...X...X...X...X...X\n.\n.\n.\n", 8));
+        NewGame();
+        MahjongManager.Instance.mahjongGrid = Build("\n" + rows + "-\n" + rows.Replace(".X", "X."), 1);
+        MessageDispatcher.Instance.postMessage(MessageComputeNewGameShadows.Create());
+        MessageDispatcher.Instance.dispatchMessages();
+        int[] triangles = UnityEngine.Engine.AllGameObjects.First(go => go.name == "Static shadows").GetComponent<UnityEngine.MeshFilter>().mesh.triangles;
+        Assert.Equal(200, Enumerable.Range(0, triangles.Length / 6).Count(q => triangles[6 * q] != triangles[6 * q + 1]));
+        NewGame();
     }
 
     /// <summary>
@@ -245,6 +255,10 @@ public class BoardTests
         Assert.Equal(2 + 2 + 500, Score(new[] { 6, 1 }, new[] { 6, 2 }, new[] { 1, 1 }));
         // Standard tiles of one value: 3, and a third pair starts a new combo.
         Assert.Equal(2 + 2 + 3 + 2, Score(new[] { 1, 5 }, new[] { 2, 5 }, new[] { 3, 5 }, new[] { 1, 1 }));
+
+        // A new game starts with no combo: the last game's is not scored by its first pair.
+        Score(new[] { 1, 3 }, new[] { 1, 4 });
+        Assert.Equal(2, Score(new[] { 2, 9 }));
     }
 
     [Fact]
@@ -289,6 +303,8 @@ public class BoardTests
         Assert.Equal(1f, Clock(30), 3);
         manager.PauseTime(true);
         Assert.Equal(1f, Clock(60), 3);
+        manager.PauseTime(true);
+        Assert.Equal(1f, Clock(30), 3);
         manager.PauseTime(false);
         Assert.Equal(2f, Clock(30), 3);
     }

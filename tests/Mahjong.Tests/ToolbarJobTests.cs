@@ -230,6 +230,20 @@ public class ToolbarSceneTests : IClassFixture<ToolbarScene>
             Assert.Equal(new[] { bool.Parse(c[3]) }, answers);
             Assert.False(Find("messageBoxPanel").activeSelf);
         }
+
+        // An answer that opens another box there: the other box answers to its own caller.
+        foreach (string first in new[] { "okButton", "noButton" })
+        {
+            answers.Clear();
+            bar.ShowMessageBox(MainToolbarController.MessageBoxType.TYPE_QUESTION, "dialog.title.info", a => bar.ShowMessageBox(MainToolbarController.MessageBoxType.TYPE_INFO, "dialog.title.info", answers.Add));
+            Frames(10);
+            foreach (string button in new[] { first, "okButtonMiddle" })
+            {
+                UIEventListener.Get(Find(button)).onClick(Find(button));
+                Frames(10);
+            }
+            Assert.Equal(new[] { true }, answers);
+        }
     }
 
     [Fact]
@@ -288,15 +302,24 @@ public class ToolbarSceneTests : IClassFixture<ToolbarScene>
         PlayDownTo(0);
         Assert.Same(themes.GetThemeFx(ThemeStructure.GAMEEVENT_FX_GAME_IS_WON), Find("fxSTANDARD_FX").GetComponent<AudioSource>().clip);
 
+        // Background fx come every half to one and a half times the setting, here a second.
         AudioSource background = Find("fxBACKGROUND_FX").GetComponent<AudioSource>();
-        for (int i = 0; i < 3100 && background.clip == null; i++)
+        GlobalAudioBehaviour audio = Find("Global").GetComponent<GlobalAudioBehaviour>();
+        audio.TIME_BETWEEN_RANDOM_FX = 1.0f;
+        List<int> plays = new List<int>();
+        for (int i = 0; i < 3600 && plays.Count < 10; i++)
         {
             Engine.Frame();
+            if (background.clip != null)
+            {
+                Assert.Same(themes.GetThemeFx(ThemeStructure.BACKGROUND_FX_PREFIX + 1), background.clip);
+                plays.Add(i);
+                background.clip = null;
+            }
         }
-        Assert.Same(themes.GetThemeFx(ThemeStructure.BACKGROUND_FX_PREFIX + 1), background.clip);
-        background.clip = null;
-        Frames(30);
-        Assert.Null(background.clip);
+        audio.TIME_BETWEEN_RANDOM_FX = 200.0f;
+        Assert.Equal(10, plays.Count);
+        Assert.All(plays.Zip(plays.Skip(1), (a, b) => b - a), gap => Assert.InRange(gap, 15, 46));
     }
 
     [Fact]
