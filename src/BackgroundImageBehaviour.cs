@@ -6,7 +6,7 @@ public class BackgroundImageBehaviour : MonoBehaviour, IMessageObserver
 {
 #region internal members
 	
-	private Texture texture1;
+	private Texture backgroundTexture;
 	
 #endregion
 
@@ -55,17 +55,17 @@ public class BackgroundImageBehaviour : MonoBehaviour, IMessageObserver
 			
 			// Picks one of the theme's numbered background textures at random and appends its
 			// index to the prefix. The texture stays null if the theme has no count.
-			texture1 = ThemeManager.Instance.GetThemeTexture(ThemeStructure.BACKGROUND_IMAGE_PREFIX + indexStr);
+			backgroundTexture = ThemeManager.Instance.GetThemeTexture(ThemeStructure.BACKGROUND_IMAGE_PREFIX + indexStr);
 		}
 	}
 	
 	public void OnPreRender()
 	{
-		if (texture1 != null)
+		if (backgroundTexture != null)
 		{
 			// Copies the texture onto the active target before the camera renders, so the scene is
 			// drawn over it.
-			Graphics.Blit(texture1, RenderTexture.active);
+			Graphics.Blit(backgroundTexture, RenderTexture.active);
 		}
 		else
 		{

@@ -39,20 +39,20 @@ public class GlobalFirstScript : MonoBehaviour
             string persistentDataPath = GlobalUtils.APPLICATION_PERSISTENT_DATA_PATH;
             if (UserPreferences.GetVersion() == "5.02")
             {
-                int tottotIndex = persistentDataPath.IndexOf("/Caches/");
+                int folderIndex = persistentDataPath.IndexOf("/Caches/");
                 // Tested with > 0, not >= 0. If the marker is absent or at index 0, the path is
                 // kept as it is.
-                if (tottotIndex > 0)
+                if (folderIndex > 0)
                 {
-                    persistentDataPath = persistentDataPath.Substring(0, tottotIndex) + "/Caches/unity.In Dalvarix.Mahjong In Dalvarix";
+                    persistentDataPath = persistentDataPath.Substring(0, folderIndex) + "/Caches/unity.In Dalvarix.Mahjong In Dalvarix";
                 }
             }
             else if (UserPreferences.GetVersion() == "5.03")
             {
-                int tottotIndex = persistentDataPath.IndexOf("/Library/");
-                if (tottotIndex > 0)
+                int folderIndex = persistentDataPath.IndexOf("/Library/");
+                if (folderIndex > 0)
                 {
-                    persistentDataPath = persistentDataPath.Substring(0, tottotIndex) + "/Library/Application Support/Mahjong In Dalvarix";
+                    persistentDataPath = persistentDataPath.Substring(0, folderIndex) + "/Library/Application Support/Mahjong In Dalvarix";
                 }
             }
             // All four player slots are migrated. Slots without a stats file are left untouched.

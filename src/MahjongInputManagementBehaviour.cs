@@ -171,7 +171,7 @@ public class MahjongInputManagementBehaviour
 		int					l_halfScreenDeltaY	= ( Screen.height ) / 2;
 
 		Matrix4x4			l_projMatrix		= gameCamera.projectionMatrix;
-		Matrix4x4			l_nebulaMatrix		= gameCamera.worldToCameraMatrix;
+		Matrix4x4			l_viewMatrix		= gameCamera.worldToCameraMatrix;
 		Matrix4x4			l_viewportTrfMatrix	= Matrix4x4.identity;
 
 		// Maps clip space [-1,1] to pixels: for a 1920-wide screen, x = -1 gives 0 and x = 1 gives
@@ -181,7 +181,7 @@ public class MahjongInputManagementBehaviour
 		l_viewportTrfMatrix.m03 = l_halfScreenDeltaX;
 		l_viewportTrfMatrix.m13 = l_halfScreenDeltaY;
 		
-		Matrix4x4			l_worldToViewportMatrix = l_viewportTrfMatrix * ( l_projMatrix * l_nebulaMatrix );
+		Matrix4x4			l_worldToViewportMatrix = l_viewportTrfMatrix * ( l_projMatrix * l_viewMatrix );
 
 		Vector3				l_mousePos				= Input.mousePosition;
 
@@ -191,8 +191,8 @@ public class MahjongInputManagementBehaviour
 		int					l_mx					= 0;
 		int					l_my					= 0;
 
-		float				l_xInc					= MahjongManager.Instance.l_xInc;
-		float				l_yInc					= MahjongManager.Instance.l_yInc;
+		float				l_xInc					= MahjongManager.Instance.xInc;
+		float				l_yInc					= MahjongManager.Instance.yInc;
 		float				l_zInc					= 0.0f;
 
 		List< Vector3 >		l_cache					= MahjongManager.Instance.tilesWorldCenterCache;
@@ -201,7 +201,7 @@ public class MahjongInputManagementBehaviour
 		// Tests one tile's projected rectangle against the mouse and, on a hit, stores its grid
 		// cell in l_mx and l_my. l_yInc is negative, so the first corner is the top-left and y1 >=
 		// mouse y means the mouse is below the top edge.
-		System.Func< int, bool > f = (index) => {
+		System.Func< int, bool > isTileUnderMouse = (index) => {
 			bool result = false;
 			
 			l_tilePos = l_cache[ index ];
@@ -226,8 +226,8 @@ public class MahjongInputManagementBehaviour
 				{
 					result = true;
 					
-					l_mx = (int)((l_x - MahjongManager.Instance.l_xStart) / l_xInc);
-					l_my = (int)((l_y - MahjongManager.Instance.l_yStart) / l_yInc);
+					l_mx = (int)((l_x - MahjongManager.Instance.xStart) / l_xInc);
+					l_my = (int)((l_y - MahjongManager.Instance.yStart) / l_yInc);
 				}
 			}
 			
@@ -243,7 +243,7 @@ public class MahjongInputManagementBehaviour
 		 && lastCollidedTile >= 0
 		 && lastCollidedTile < p_mahjongGrid.getCountOfTiles()
 		 && !p_mahjongGrid.isTileAssociated( lastCollidedTile ) 
-		 && f( lastCollidedTile ) ) 
+		 && isTileUnderMouse( lastCollidedTile ) ) 
 		{
 			found = true;
 		}
@@ -258,7 +258,7 @@ public class MahjongInputManagementBehaviour
 				bool l_isTileAssociated = p_mahjongGrid.isTileAssociated( j );
 				
 				if( l_isTileAssociated == false
-					 && f( j ) )
+					 && isTileUnderMouse( j ) )
 				{
 					lastCollidedTile	= j;
 					lastMouseX		= l_mouseX;

@@ -28,15 +28,15 @@ public sealed class MahjongManager {
 	public 			List< Vector3 >
 								tilesWorldCenterCache							{ get; private set; }
 	
-	public 			int			l_rows											{ get; private set; }
-	public 			int			l_cols											{ get; private set; }
+	public 			int			rows											{ get; private set; }
+	public 			int			cols											{ get; private set; }
 	
-	public 			float		l_xInc											{ get; private set; }
-	public 			float		l_yInc											{ get; private set; }
-	public 			float		l_zInc											{ get; private set; }
-	public 			float		l_xStart										{ get; private set; }
-	public 			float		l_yStart										{ get; private set; }
-	public 			float		l_zStart										{ get; private set; }
+	public 			float		xInc											{ get; private set; }
+	public 			float		yInc											{ get; private set; }
+	public 			float		zInc											{ get; private set; }
+	public 			float		xStart											{ get; private set; }
+	public 			float		yStart											{ get; private set; }
+	public 			float		zStart											{ get; private set; }
 	
 	public 			MahjongLayout
 								mahjongLayout									{ get; private set; }
@@ -78,14 +78,14 @@ public sealed class MahjongManager {
 	private MahjongManager()
 	{
 		tilesWorldCenterCache 	= new List< Vector3 >();
-		l_rows					= 0;
-		l_cols					= 0;
-		l_xInc					= 0.0f;
-		l_yInc					= 0.0f;
-		l_zInc					= 0.0f;
-		l_xStart				= 0.0f;
-		l_yStart				= 0.0f;
-		l_zStart				= 0.0f;
+		rows					= 0;
+		cols					= 0;
+		xInc					= 0.0f;
+		yInc					= 0.0f;
+		zInc					= 0.0f;
+		xStart					= 0.0f;
+		yStart					= 0.0f;
+		zStart					= 0.0f;
 		
 		isFirstLayoutPlayed		= false;
 		
@@ -161,24 +161,24 @@ public sealed class MahjongManager {
 
 	public void OnMahjongGridChanged()
 	{
-		l_rows		= _mahjongGrid.getCountOfRows();
-		l_cols		= _mahjongGrid.getCountOfCols();
+		rows		= _mahjongGrid.getCountOfRows();
+		cols		= _mahjongGrid.getCountOfCols();
 		
 		// A half tile is used as the step. The y step is negative, so rows go down the screen, and
 		// the start is centred: for 10 columns, xStart = -0.5 * 10 * 55 = -275.
-		l_xInc		= 0.5f * TILE_WIDTH;
-		l_yInc		= -0.5f * TILE_HEIGHT;
-		l_zInc		= -TILE_DEPTH;
+		xInc		= 0.5f * TILE_WIDTH;
+		yInc		= -0.5f * TILE_HEIGHT;
+		zInc		= -TILE_DEPTH;
 		
-		l_xStart	= -0.5f * l_cols * l_xInc;
-		l_yStart	= -0.5f * l_rows * l_yInc;
-		l_zStart	= 0.0f;
+		xStart		= -0.5f * cols * xInc;
+		yStart		= -0.5f * rows * yInc;
+		zStart		= 0.0f;
 
 		// Each tile's centre, where RestCountBehaviour puts its badge, for the picking by index.
 		tilesWorldCenterCache.Clear();
 		for( int i = 0 ; i < _mahjongGrid.getCountOfTiles() ; ++i )
 		{
-			tilesWorldCenterCache.Add( new Vector3( l_xStart + l_xInc * _mahjongGrid.getXOfTileAt( i ), l_yStart + l_yInc * _mahjongGrid.getYOfTileAt( i ), l_zStart + l_zInc * _mahjongGrid.getZOfTileAt( i ) ) );
+			tilesWorldCenterCache.Add( new Vector3( xStart + xInc * _mahjongGrid.getXOfTileAt( i ), yStart + yInc * _mahjongGrid.getYOfTileAt( i ), zStart + zInc * _mahjongGrid.getZOfTileAt( i ) ) );
 		}
 	}
 

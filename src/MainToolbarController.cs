@@ -147,11 +147,9 @@ public class MainToolbarController : MonoBehaviour, IMessageObserver
 		}
 		else if (type == typeof(MessageSendingOfflineScoreToServer))
 		{
-			MessageSendingOfflineScoreToServer p_msgS = (MessageSendingOfflineScoreToServer)p_msg;
-			int total = p_msgS.total;
-			int rest = p_msgS.current;
+			MessageSendingOfflineScoreToServer l_msg = (MessageSendingOfflineScoreToServer)p_msg;
 			// The text is localized here, so the notice is flagged as already localized.
-			string str = Localization.Get("bottomLine.sendingOffLineStatistics").Replace("{0}", rest.ToString()).Replace("{1}", total.ToString());
+			string str = Localization.Get("bottomLine.sendingOffLineStatistics").Replace("{0}", l_msg.current.ToString()).Replace("{1}", l_msg.total.ToString());
 			ShowBottomInformation(this.gameObject, str, 3, true);
 		}
 	}

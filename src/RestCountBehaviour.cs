@@ -175,7 +175,7 @@ public class RestCountBehaviour : MonoBehaviour, IRendering, IMessageObserver
 		MahjongRenderingComponent newBoard = null;
 		
 		// skip if a rest count is already pending or shown for this tile
-		bool isTileDefaultOnTillActive = false;
+		bool isRestCountPendingOrShown = false;
 		// First pass: if any board is already waiting or visible for this tile, nothing is added,
 		// so one tile never gets two badges.
 		for (int n=0 ; n<10 ; n++)
@@ -186,12 +186,12 @@ public class RestCountBehaviour : MonoBehaviour, IRendering, IMessageObserver
 				if (board.isReadyToBeActivated == true ||
 					board.gameObject.activeSelf == true)
 				{
-					isTileDefaultOnTillActive = true;
+					isRestCountPendingOrShown = true;
 					break;
 				}
 			}
 		}
-		if (isTileDefaultOnTillActive == false)
+		if (isRestCountPendingOrShown == false)
 		{
 			// Second pass: takes the first board that is neither waiting nor visible.
 			for (int n=0 ; n<10 ; n++)
@@ -219,12 +219,12 @@ public class RestCountBehaviour : MonoBehaviour, IRendering, IMessageObserver
 			newBoard.timeOfCreation = MahjongManager.Instance.GetCurrentTime();
 			newBoard.eventConcerned = MahjongGrid.BoardEvent.BOARD_EVENT_NEW_PARTIALLY_SELECTED;
 			
-			float l_xInc 		= MahjongManager.Instance.l_xInc;
-			float l_yInc 		= MahjongManager.Instance.l_yInc;
-			float l_zInc 		= MahjongManager.Instance.l_zInc;
-			float l_xStart 		= MahjongManager.Instance.l_xStart;
-			float l_yStart 		= MahjongManager.Instance.l_yStart;
-			float l_zStart 		= MahjongManager.Instance.l_zStart;
+			float l_xInc 		= MahjongManager.Instance.xInc;
+			float l_yInc 		= MahjongManager.Instance.yInc;
+			float l_zInc 		= MahjongManager.Instance.zInc;
+			float l_xStart 		= MahjongManager.Instance.xStart;
+			float l_yStart 		= MahjongManager.Instance.yStart;
+			float l_zStart 		= MahjongManager.Instance.zStart;
 			float newXTranslation 	= l_xStart + l_xInc*grid.getXOfTileAt(p_tile);
 			float newYTranslation 	= l_yStart + l_yInc*grid.getYOfTileAt(p_tile);
 			float newZTranslation 	= l_zStart + l_zInc*grid.getZOfTileAt(p_tile);
@@ -288,8 +288,8 @@ public class RestCountBehaviour : MonoBehaviour, IRendering, IMessageObserver
 		}
 		
 		// vertices
-		float xHalfDistance = MahjongManager.Instance.l_xInc*0.6f;
-		float yHalfDistance = MahjongManager.Instance.l_yInc*0.6f;
+		float xHalfDistance = MahjongManager.Instance.xInc*0.6f;
+		float yHalfDistance = MahjongManager.Instance.yInc*0.6f;
 		arrayVerticesRestCountsStatic[0].Set(-xHalfDistance, +yHalfDistance, -2f);
 		arrayVerticesRestCountsStatic[1].Set(+xHalfDistance, +yHalfDistance, -2f);
 		arrayVerticesRestCountsStatic[2].Set(-xHalfDistance, -yHalfDistance, -2f);

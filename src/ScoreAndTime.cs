@@ -81,8 +81,7 @@ public class ScoreAndTime : MonoBehaviour, IMessageObserver
 		}
 		else if (type == typeof(MessageMahjongAddScore))
 		{
-			MessageMahjongAddScore p_msgA = (MessageMahjongAddScore)p_msg;
-			OnCombo(p_msgA.score);
+			OnCombo(((MessageMahjongAddScore)p_msg).score);
 		}
 	}
 	

@@ -198,13 +198,13 @@ public class ShadowBehaviour : MonoBehaviour, IRendering, IMessageObserver
 		MahjongManager theMahjongManager = MahjongManager.Instance;
 		MahjongGrid grid = theMahjongManager.mahjongGrid;
 		
-		float _l_xInc 				= MahjongManager.Instance.l_xInc;
-		float _l_yInc 				= MahjongManager.Instance.l_yInc;
-		float _l_zInc 				= MahjongManager.Instance.l_zInc;
+		float l_xInc 				= MahjongManager.Instance.xInc;
+		float l_yInc 				= MahjongManager.Instance.yInc;
+		float l_zInc 				= MahjongManager.Instance.zInc;
 		
-		float _l_xStart 			= MahjongManager.Instance.l_xStart-2;
-		float _l_yStart 			= MahjongManager.Instance.l_yStart+2;
-		float _l_zStart 			= MahjongManager.Instance.l_zStart - 0.7f;
+		float l_xStart 				= MahjongManager.Instance.xStart-2;
+		float l_yStart 				= MahjongManager.Instance.yStart+2;
+		float l_zStart 				= MahjongManager.Instance.zStart - 0.7f;
 		
 		int shadowsCount			= 0;
 		
@@ -226,9 +226,9 @@ public class ShadowBehaviour : MonoBehaviour, IRendering, IMessageObserver
 			int	shadow4 				= (mask & 0x0F);
 			
 			// get bases
-			float l_xTranslation 		= _l_xStart + _l_xInc*grid.getXOfTileAt(n) - 1f;
-			float l_yTranslation 		= _l_yStart + _l_yInc*grid.getYOfTileAt(n) + 1f;
-			float l_zTranslation 		= _l_zStart + _l_zInc*grid.getZOfTileAt(n);
+			float l_xTranslation 		= l_xStart + l_xInc*grid.getXOfTileAt(n) - 1f;
+			float l_yTranslation 		= l_yStart + l_yInc*grid.getYOfTileAt(n) + 1f;
+			float l_zTranslation 		= l_zStart + l_zInc*grid.getZOfTileAt(n);
 			
 			// quads
 			float uvWidth				= UV_WIDTH;
@@ -240,10 +240,10 @@ public class ShadowBehaviour : MonoBehaviour, IRendering, IMessageObserver
 				
 				// Each quad uses the vertex order bottom-left, bottom-right, top-left, top-right.
 				// Its UVs flip V, so the cell's top maps to the lower edge.
-				arrayUVDiffuseShadowsStatic[shadowsCount].Set(u, v+uvWidth);			arrayVerticesShadowsStatic[shadowsCount++].Set(l_xTranslation-_l_xInc, l_yTranslation, l_zTranslation);
+				arrayUVDiffuseShadowsStatic[shadowsCount].Set(u, v+uvWidth);			arrayVerticesShadowsStatic[shadowsCount++].Set(l_xTranslation-l_xInc, l_yTranslation, l_zTranslation);
 				arrayUVDiffuseShadowsStatic[shadowsCount].Set(u+uvWidth, v+uvWidth);	arrayVerticesShadowsStatic[shadowsCount++].Set(l_xTranslation, l_yTranslation, l_zTranslation);
-				arrayUVDiffuseShadowsStatic[shadowsCount].Set(u, v);					arrayVerticesShadowsStatic[shadowsCount++].Set(l_xTranslation-_l_xInc, l_yTranslation+_l_yInc, l_zTranslation);
-				arrayUVDiffuseShadowsStatic[shadowsCount].Set(u+uvWidth, v);			arrayVerticesShadowsStatic[shadowsCount++].Set(l_xTranslation, l_yTranslation+_l_yInc, l_zTranslation);
+				arrayUVDiffuseShadowsStatic[shadowsCount].Set(u, v);					arrayVerticesShadowsStatic[shadowsCount++].Set(l_xTranslation-l_xInc, l_yTranslation+l_yInc, l_zTranslation);
+				arrayUVDiffuseShadowsStatic[shadowsCount].Set(u+uvWidth, v);			arrayVerticesShadowsStatic[shadowsCount++].Set(l_xTranslation, l_yTranslation+l_yInc, l_zTranslation);
 			}
 			if (shadow2 > 0 && shadowsCount < maxIndex)
 			{
@@ -251,18 +251,18 @@ public class ShadowBehaviour : MonoBehaviour, IRendering, IMessageObserver
 				float v 				= UV_SHADOWS_V[shadow2];
 				
 				arrayUVDiffuseShadowsStatic[shadowsCount].Set(u, v+uvWidth);			arrayVerticesShadowsStatic[shadowsCount++].Set(l_xTranslation, l_yTranslation, l_zTranslation);
-				arrayUVDiffuseShadowsStatic[shadowsCount].Set(u+uvWidth, v+uvWidth);	arrayVerticesShadowsStatic[shadowsCount++].Set(l_xTranslation+_l_xInc, l_yTranslation, l_zTranslation);
-				arrayUVDiffuseShadowsStatic[shadowsCount].Set(u, v);					arrayVerticesShadowsStatic[shadowsCount++].Set(l_xTranslation, l_yTranslation+_l_yInc, l_zTranslation);
-				arrayUVDiffuseShadowsStatic[shadowsCount].Set(u+uvWidth, v);			arrayVerticesShadowsStatic[shadowsCount++].Set(l_xTranslation+_l_xInc, l_yTranslation+_l_yInc, l_zTranslation);
+				arrayUVDiffuseShadowsStatic[shadowsCount].Set(u+uvWidth, v+uvWidth);	arrayVerticesShadowsStatic[shadowsCount++].Set(l_xTranslation+l_xInc, l_yTranslation, l_zTranslation);
+				arrayUVDiffuseShadowsStatic[shadowsCount].Set(u, v);					arrayVerticesShadowsStatic[shadowsCount++].Set(l_xTranslation, l_yTranslation+l_yInc, l_zTranslation);
+				arrayUVDiffuseShadowsStatic[shadowsCount].Set(u+uvWidth, v);			arrayVerticesShadowsStatic[shadowsCount++].Set(l_xTranslation+l_xInc, l_yTranslation+l_yInc, l_zTranslation);
 			}
 			if (shadow3 > 0 && shadowsCount < maxIndex)
 			{
 				float u 				= UV_SHADOWS_U[shadow3];
 				float v 				= UV_SHADOWS_V[shadow3];
 				
-				arrayUVDiffuseShadowsStatic[shadowsCount].Set(u, v+uvWidth);			arrayVerticesShadowsStatic[shadowsCount++].Set(l_xTranslation-_l_xInc, l_yTranslation-_l_yInc, l_zTranslation);
-				arrayUVDiffuseShadowsStatic[shadowsCount].Set(u+uvWidth, v+uvWidth);	arrayVerticesShadowsStatic[shadowsCount++].Set(l_xTranslation, l_yTranslation-_l_yInc, l_zTranslation);
-				arrayUVDiffuseShadowsStatic[shadowsCount].Set(u, v);					arrayVerticesShadowsStatic[shadowsCount++].Set(l_xTranslation-_l_xInc, l_yTranslation, l_zTranslation);
+				arrayUVDiffuseShadowsStatic[shadowsCount].Set(u, v+uvWidth);			arrayVerticesShadowsStatic[shadowsCount++].Set(l_xTranslation-l_xInc, l_yTranslation-l_yInc, l_zTranslation);
+				arrayUVDiffuseShadowsStatic[shadowsCount].Set(u+uvWidth, v+uvWidth);	arrayVerticesShadowsStatic[shadowsCount++].Set(l_xTranslation, l_yTranslation-l_yInc, l_zTranslation);
+				arrayUVDiffuseShadowsStatic[shadowsCount].Set(u, v);					arrayVerticesShadowsStatic[shadowsCount++].Set(l_xTranslation-l_xInc, l_yTranslation, l_zTranslation);
 				arrayUVDiffuseShadowsStatic[shadowsCount].Set(u+uvWidth, v);			arrayVerticesShadowsStatic[shadowsCount++].Set(l_xTranslation, l_yTranslation, l_zTranslation);
 			}
 			if (shadow4 > 0 && shadowsCount < maxIndex)
@@ -270,10 +270,10 @@ public class ShadowBehaviour : MonoBehaviour, IRendering, IMessageObserver
 				float u 				= UV_SHADOWS_U[shadow4];
 				float v 				= UV_SHADOWS_V[shadow4];
 				
-				arrayUVDiffuseShadowsStatic[shadowsCount].Set(u, v+uvWidth);			arrayVerticesShadowsStatic[shadowsCount++].Set(l_xTranslation, l_yTranslation-_l_yInc, l_zTranslation);
-				arrayUVDiffuseShadowsStatic[shadowsCount].Set(u+uvWidth, v+uvWidth);	arrayVerticesShadowsStatic[shadowsCount++].Set(l_xTranslation+_l_xInc, l_yTranslation-_l_yInc, l_zTranslation);
+				arrayUVDiffuseShadowsStatic[shadowsCount].Set(u, v+uvWidth);			arrayVerticesShadowsStatic[shadowsCount++].Set(l_xTranslation, l_yTranslation-l_yInc, l_zTranslation);
+				arrayUVDiffuseShadowsStatic[shadowsCount].Set(u+uvWidth, v+uvWidth);	arrayVerticesShadowsStatic[shadowsCount++].Set(l_xTranslation+l_xInc, l_yTranslation-l_yInc, l_zTranslation);
 				arrayUVDiffuseShadowsStatic[shadowsCount].Set(u, v);					arrayVerticesShadowsStatic[shadowsCount++].Set(l_xTranslation, l_yTranslation, l_zTranslation);
-				arrayUVDiffuseShadowsStatic[shadowsCount].Set(u+uvWidth, v);			arrayVerticesShadowsStatic[shadowsCount++].Set(l_xTranslation+_l_xInc, l_yTranslation, l_zTranslation);
+				arrayUVDiffuseShadowsStatic[shadowsCount].Set(u+uvWidth, v);			arrayVerticesShadowsStatic[shadowsCount++].Set(l_xTranslation+l_xInc, l_yTranslation, l_zTranslation);
 			}
 		}
         
