@@ -55,7 +55,7 @@ public class DialogSound : MonoBehaviour
         lValueInt = Math.Max(0, Math.Min(100, lValueInt));
         UserPreferences.SetLastFxVolume(lValueInt);
         
-        if ((fxLabel != null))
+        if (fxLabel != null)
         {
             fxLabel.text = lValueInt.ToString() + '%';
         }
@@ -65,7 +65,7 @@ public class DialogSound : MonoBehaviour
             if (fxAudioSource != null)
             {
                 AudioSource l_as = fxAudioSource.GetComponent<AudioSource>();
-                l_as.volume = ((float) lValueInt) / 100.0f;                
+                l_as.volume = lValueInt / 100.0f;                
             }
         }
     }
@@ -78,14 +78,14 @@ public class DialogSound : MonoBehaviour
         lValueInt = Math.Max(0, Math.Min(100, lValueInt));
         UserPreferences.SetLastMusicVolume(lValueInt);
         
-        if ((musicLabel != null))
+        if (musicLabel != null)
         {
             musicLabel.text = lValueInt.ToString() + '%';
         }
         
         if (_musicAudioSource != null)
         {
-            _musicAudioSource.volume = ((float) lValueInt) / 100.0f;
+            _musicAudioSource.volume = lValueInt / 100.0f;
         }
     }
 

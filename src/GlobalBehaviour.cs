@@ -86,7 +86,7 @@ public class GlobalBehaviour : MonoBehaviour, IMessageObserver {
         MessageDispatcher.Instance.attachObserver(this, typeof(MessageThemeLoaded));
 
         // The screen is kept awake while the game runs.
-        Screen.sleepTimeout = (int)SleepTimeout.NeverSleep;
+        Screen.sleepTimeout = SleepTimeout.NeverSleep;
 
         Debug.Log("Persistent data path is: " + GlobalUtils.APPLICATION_PERSISTENT_DATA_PATH);
     }

@@ -90,9 +90,9 @@ public sealed class GlobalFilesBehaviour : MonoBehaviour, IMessageObserver
         // survive a scene change.
         DontDestroyOnLoad(this);
 
-        MessageDispatcher.Instance.attachObserver(this as IMessageObserver, typeof(MessageDownloadFile));
-        MessageDispatcher.Instance.attachObserver(this as IMessageObserver, typeof(MessageDownloadAssetBundle));
-        MessageDispatcher.Instance.attachObserver(this as IMessageObserver, typeof(MessageUnloadAssetBundles));
+        MessageDispatcher.Instance.attachObserver(this, typeof(MessageDownloadFile));
+        MessageDispatcher.Instance.attachObserver(this, typeof(MessageDownloadAssetBundle));
+        MessageDispatcher.Instance.attachObserver(this, typeof(MessageUnloadAssetBundles));
     }
 
     // Unity
@@ -501,7 +501,7 @@ public sealed class GlobalFilesBehaviour : MonoBehaviour, IMessageObserver
                     }
                     catch (Exception e)
                     {
-                        Debug.LogError(e.ToString() + "\n" + e.StackTrace.ToString());
+                        Debug.LogError(e.ToString() + "\n" + e.StackTrace);
                     }
                 }
             }

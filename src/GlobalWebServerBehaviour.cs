@@ -41,15 +41,15 @@ public class GlobalWebServerBehaviour : MonoBehaviour, IMessageObserver
     {
         DontDestroyOnLoad(this);
         MessageDispatcher d = MessageDispatcher.Instance;
-        d.attachObserver(this as IMessageObserver, typeof(MessageWebServerAbort));
-        d.attachObserver(this as IMessageObserver, typeof(MessageWebServer_TYPE_WORLD_BEST_SCORE_FOR_ALL_THEMES));
-        d.attachObserver(this as IMessageObserver, typeof(MessageWebServer_UPDATE_PLAYER));
-        d.attachObserver(this as IMessageObserver, typeof(MessageWebServer_CREATE_PLAYER));
-        d.attachObserver(this as IMessageObserver, typeof(MessageWebServer_ADD_A_GAME_STATISTICS));
-        d.attachObserver(this as IMessageObserver, typeof(MessageWebServer_ADD_GAME_SESSION));
-        d.attachObserver(this as IMessageObserver, typeof(MessageWebServer_TYPE_PLAYER_BEST_AND_RANK_SCORE_AND_TIME_FOR_LAYOUT));
-        d.attachObserver(this as IMessageObserver, typeof(MessageWebServer_TYPE_PLAYER_BEST_AND_RANK_SCORE_AND_TIME_FOR_LAYOUTS_OF_GIVEN_MEDAL));
-        d.attachObserver(this as IMessageObserver, typeof(MessageWebServer_TYPE_PLAYER_BEST_SCORE_AND_WORLD_RANK_AND_BEST_SCORE_FOR_THEME));
+        d.attachObserver(this, typeof(MessageWebServerAbort));
+        d.attachObserver(this, typeof(MessageWebServer_TYPE_WORLD_BEST_SCORE_FOR_ALL_THEMES));
+        d.attachObserver(this, typeof(MessageWebServer_UPDATE_PLAYER));
+        d.attachObserver(this, typeof(MessageWebServer_CREATE_PLAYER));
+        d.attachObserver(this, typeof(MessageWebServer_ADD_A_GAME_STATISTICS));
+        d.attachObserver(this, typeof(MessageWebServer_ADD_GAME_SESSION));
+        d.attachObserver(this, typeof(MessageWebServer_TYPE_PLAYER_BEST_AND_RANK_SCORE_AND_TIME_FOR_LAYOUT));
+        d.attachObserver(this, typeof(MessageWebServer_TYPE_PLAYER_BEST_AND_RANK_SCORE_AND_TIME_FOR_LAYOUTS_OF_GIVEN_MEDAL));
+        d.attachObserver(this, typeof(MessageWebServer_TYPE_PLAYER_BEST_SCORE_AND_WORLD_RANK_AND_BEST_SCORE_FOR_THEME));
     }
 
     // Unity

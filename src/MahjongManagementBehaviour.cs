@@ -55,7 +55,7 @@ public class	MahjongManagementBehaviour
 			// (CreateNewMahjongGridFromCurrentLayout enables them).
 			MessageDispatcher.Instance.postMessage( MessageDisableInputs.Create() );
 
-			MessageLoadNewGameLayout l_msg = (MessageLoadNewGameLayout) ( p_msg as MessageLoadNewGameLayout );
+			MessageLoadNewGameLayout l_msg = p_msg as MessageLoadNewGameLayout;
 		
 			if ( false == MahjongManager.Instance.mahjongLayout.loadFromStringDescription( l_msg.layoutDescription ) )
 			{

@@ -281,7 +281,7 @@ public class RestCountBehaviour : MonoBehaviour, IRendering, IMessageObserver
 		}
 		
 		// colors
-		Color32 theoreticalColor32 = new Color32((byte)255, (byte)255, (byte)255, (byte)255);
+		Color32 theoreticalColor32 = new Color32(255, 255, 255, 255);
 		for (int quad=0 ; quad<4 ; quad++)
 		{
 			arrayColorsRestCountsStatic[quad] = theoreticalColor32;

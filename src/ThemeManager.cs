@@ -191,7 +191,7 @@ public sealed class ThemeManager : MonoBehaviour
 
     public bool IsThemeListedInListOfExisting(string p_themeNameLowerCase)
     {
-        return ((availableThemes.Contains(p_themeNameLowerCase)));
+        return availableThemes.Contains(p_themeNameLowerCase);
     }
 
     /// <summary>
