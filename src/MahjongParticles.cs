@@ -106,7 +106,7 @@ public class MahjongParticles : MonoBehaviour
 	{
 		this.backgroundForParticles.SetActive( true );
 		
-		TweenAlpha l_tween = TweenAlpha.Begin( backgroundForParticles, 0.3f, 1.0f );
+		TweenAlpha.Begin( backgroundForParticles, 0.3f, 1.0f );
 	}
 	
 	private void HideBackground()

@@ -290,10 +290,10 @@ public class RestCountBehaviour : MonoBehaviour, IRendering, IMessageObserver
 		// vertices
 		float xHalfDistance = MahjongManager.Instance.xInc*0.6f;
 		float yHalfDistance = MahjongManager.Instance.yInc*0.6f;
-		arrayVerticesRestCountsStatic[0].Set(-xHalfDistance, +yHalfDistance, -2f);
-		arrayVerticesRestCountsStatic[1].Set(+xHalfDistance, +yHalfDistance, -2f);
-		arrayVerticesRestCountsStatic[2].Set(-xHalfDistance, -yHalfDistance, -2f);
-		arrayVerticesRestCountsStatic[3].Set(+xHalfDistance, -yHalfDistance, -2f);
+		arrayVerticesRestCountsStatic[0].Set(-xHalfDistance, +yHalfDistance, MahjongManager.Z_OFFSET_RESTCOUNTS);
+		arrayVerticesRestCountsStatic[1].Set(+xHalfDistance, +yHalfDistance, MahjongManager.Z_OFFSET_RESTCOUNTS);
+		arrayVerticesRestCountsStatic[2].Set(-xHalfDistance, -yHalfDistance, MahjongManager.Z_OFFSET_RESTCOUNTS);
+		arrayVerticesRestCountsStatic[3].Set(+xHalfDistance, -yHalfDistance, MahjongManager.Z_OFFSET_RESTCOUNTS);
 		
 		// vertices connecting
 		arrayTrianglesRestCountsStatic[0] 		= 0;
@@ -318,11 +318,11 @@ public class RestCountBehaviour : MonoBehaviour, IRendering, IMessageObserver
 		float fadeCoef = 0f;
 		
 		// avoid to be displayed at start
-		if (p_coef > 1.0f)
+		if (p_coef > START_SHOWING)
 		{
 			// Example: p_coef 1.2 gives (1.2 - 1.0) / 0.4 = 0.5 alpha. Alpha reaches 1 at p_coef
 			// 1.4.
-			fadeCoef = Mathf.Min(1.0f, (p_coef-1.0f)/FADE_DURATION);
+			fadeCoef = Mathf.Min(1.0f, (p_coef-START_SHOWING)/FADE_DURATION);
 			p_material.SetColor("_Color", new Color(1.0f, 1.0f, 1.0f, fadeCoef));
 			
 			// Runs once per activation. The flag is cleared right after the UVs are written and
@@ -385,7 +385,7 @@ public class RestCountBehaviour : MonoBehaviour, IRendering, IMessageObserver
 		
 		// A board whose userFloat4 is below 1 never got past the hidden start, so it is hidden at
 		// once. Otherwise it is hidden when evolution reaches 1, its alpha having faded to 0.
-		if (p_currentBoard.userFloat4 < 1.0f ||
+		if (p_currentBoard.userFloat4 < START_SHOWING ||
 			evolution >= 1.0f)
 		{
 			// Resets the stored values so a reused board starts its fade from zero.

@@ -202,9 +202,9 @@ public class ShadowBehaviour : MonoBehaviour, IRendering, IMessageObserver
 		float l_yInc 				= MahjongManager.Instance.yInc;
 		float l_zInc 				= MahjongManager.Instance.zInc;
 		
-		float l_xStart 				= MahjongManager.Instance.xStart-2;
-		float l_yStart 				= MahjongManager.Instance.yStart+2;
-		float l_zStart 				= MahjongManager.Instance.zStart - 0.7f;
+		float l_xStart 				= MahjongManager.Instance.xStart - MahjongManager.Z_OFFSET_XY_SHADOWS;
+		float l_yStart 				= MahjongManager.Instance.yStart + MahjongManager.Z_OFFSET_XY_SHADOWS;
+		float l_zStart 				= MahjongManager.Instance.zStart + MahjongManager.Z_OFFSET_SHADOWS;
 		
 		int shadowsCount			= 0;
 		
@@ -231,8 +231,6 @@ public class ShadowBehaviour : MonoBehaviour, IRendering, IMessageObserver
 			float l_zTranslation 		= l_zStart + l_zInc*grid.getZOfTileAt(n);
 			
 			// quads
-			float uvWidth				= UV_WIDTH;
-			
 			if (shadow1 > 0 && shadowsCount < maxIndex)
 			{
 				float u 				= UV_SHADOWS_U[shadow1];
@@ -240,40 +238,40 @@ public class ShadowBehaviour : MonoBehaviour, IRendering, IMessageObserver
 				
 				// Each quad uses the vertex order bottom-left, bottom-right, top-left, top-right.
 				// Its UVs flip V, so the cell's top maps to the lower edge.
-				arrayUVDiffuseShadowsStatic[shadowsCount].Set(u, v+uvWidth);			arrayVerticesShadowsStatic[shadowsCount++].Set(l_xTranslation-l_xInc, l_yTranslation, l_zTranslation);
-				arrayUVDiffuseShadowsStatic[shadowsCount].Set(u+uvWidth, v+uvWidth);	arrayVerticesShadowsStatic[shadowsCount++].Set(l_xTranslation, l_yTranslation, l_zTranslation);
+				arrayUVDiffuseShadowsStatic[shadowsCount].Set(u, v+UV_WIDTH);			arrayVerticesShadowsStatic[shadowsCount++].Set(l_xTranslation-l_xInc, l_yTranslation, l_zTranslation);
+				arrayUVDiffuseShadowsStatic[shadowsCount].Set(u+UV_WIDTH, v+UV_WIDTH);	arrayVerticesShadowsStatic[shadowsCount++].Set(l_xTranslation, l_yTranslation, l_zTranslation);
 				arrayUVDiffuseShadowsStatic[shadowsCount].Set(u, v);					arrayVerticesShadowsStatic[shadowsCount++].Set(l_xTranslation-l_xInc, l_yTranslation+l_yInc, l_zTranslation);
-				arrayUVDiffuseShadowsStatic[shadowsCount].Set(u+uvWidth, v);			arrayVerticesShadowsStatic[shadowsCount++].Set(l_xTranslation, l_yTranslation+l_yInc, l_zTranslation);
+				arrayUVDiffuseShadowsStatic[shadowsCount].Set(u+UV_WIDTH, v);			arrayVerticesShadowsStatic[shadowsCount++].Set(l_xTranslation, l_yTranslation+l_yInc, l_zTranslation);
 			}
 			if (shadow2 > 0 && shadowsCount < maxIndex)
 			{
 				float u 				= UV_SHADOWS_U[shadow2];
 				float v 				= UV_SHADOWS_V[shadow2];
 				
-				arrayUVDiffuseShadowsStatic[shadowsCount].Set(u, v+uvWidth);			arrayVerticesShadowsStatic[shadowsCount++].Set(l_xTranslation, l_yTranslation, l_zTranslation);
-				arrayUVDiffuseShadowsStatic[shadowsCount].Set(u+uvWidth, v+uvWidth);	arrayVerticesShadowsStatic[shadowsCount++].Set(l_xTranslation+l_xInc, l_yTranslation, l_zTranslation);
+				arrayUVDiffuseShadowsStatic[shadowsCount].Set(u, v+UV_WIDTH);			arrayVerticesShadowsStatic[shadowsCount++].Set(l_xTranslation, l_yTranslation, l_zTranslation);
+				arrayUVDiffuseShadowsStatic[shadowsCount].Set(u+UV_WIDTH, v+UV_WIDTH);	arrayVerticesShadowsStatic[shadowsCount++].Set(l_xTranslation+l_xInc, l_yTranslation, l_zTranslation);
 				arrayUVDiffuseShadowsStatic[shadowsCount].Set(u, v);					arrayVerticesShadowsStatic[shadowsCount++].Set(l_xTranslation, l_yTranslation+l_yInc, l_zTranslation);
-				arrayUVDiffuseShadowsStatic[shadowsCount].Set(u+uvWidth, v);			arrayVerticesShadowsStatic[shadowsCount++].Set(l_xTranslation+l_xInc, l_yTranslation+l_yInc, l_zTranslation);
+				arrayUVDiffuseShadowsStatic[shadowsCount].Set(u+UV_WIDTH, v);			arrayVerticesShadowsStatic[shadowsCount++].Set(l_xTranslation+l_xInc, l_yTranslation+l_yInc, l_zTranslation);
 			}
 			if (shadow3 > 0 && shadowsCount < maxIndex)
 			{
 				float u 				= UV_SHADOWS_U[shadow3];
 				float v 				= UV_SHADOWS_V[shadow3];
 				
-				arrayUVDiffuseShadowsStatic[shadowsCount].Set(u, v+uvWidth);			arrayVerticesShadowsStatic[shadowsCount++].Set(l_xTranslation-l_xInc, l_yTranslation-l_yInc, l_zTranslation);
-				arrayUVDiffuseShadowsStatic[shadowsCount].Set(u+uvWidth, v+uvWidth);	arrayVerticesShadowsStatic[shadowsCount++].Set(l_xTranslation, l_yTranslation-l_yInc, l_zTranslation);
+				arrayUVDiffuseShadowsStatic[shadowsCount].Set(u, v+UV_WIDTH);			arrayVerticesShadowsStatic[shadowsCount++].Set(l_xTranslation-l_xInc, l_yTranslation-l_yInc, l_zTranslation);
+				arrayUVDiffuseShadowsStatic[shadowsCount].Set(u+UV_WIDTH, v+UV_WIDTH);	arrayVerticesShadowsStatic[shadowsCount++].Set(l_xTranslation, l_yTranslation-l_yInc, l_zTranslation);
 				arrayUVDiffuseShadowsStatic[shadowsCount].Set(u, v);					arrayVerticesShadowsStatic[shadowsCount++].Set(l_xTranslation-l_xInc, l_yTranslation, l_zTranslation);
-				arrayUVDiffuseShadowsStatic[shadowsCount].Set(u+uvWidth, v);			arrayVerticesShadowsStatic[shadowsCount++].Set(l_xTranslation, l_yTranslation, l_zTranslation);
+				arrayUVDiffuseShadowsStatic[shadowsCount].Set(u+UV_WIDTH, v);			arrayVerticesShadowsStatic[shadowsCount++].Set(l_xTranslation, l_yTranslation, l_zTranslation);
 			}
 			if (shadow4 > 0 && shadowsCount < maxIndex)
 			{
 				float u 				= UV_SHADOWS_U[shadow4];
 				float v 				= UV_SHADOWS_V[shadow4];
 				
-				arrayUVDiffuseShadowsStatic[shadowsCount].Set(u, v+uvWidth);			arrayVerticesShadowsStatic[shadowsCount++].Set(l_xTranslation, l_yTranslation-l_yInc, l_zTranslation);
-				arrayUVDiffuseShadowsStatic[shadowsCount].Set(u+uvWidth, v+uvWidth);	arrayVerticesShadowsStatic[shadowsCount++].Set(l_xTranslation+l_xInc, l_yTranslation-l_yInc, l_zTranslation);
+				arrayUVDiffuseShadowsStatic[shadowsCount].Set(u, v+UV_WIDTH);			arrayVerticesShadowsStatic[shadowsCount++].Set(l_xTranslation, l_yTranslation-l_yInc, l_zTranslation);
+				arrayUVDiffuseShadowsStatic[shadowsCount].Set(u+UV_WIDTH, v+UV_WIDTH);	arrayVerticesShadowsStatic[shadowsCount++].Set(l_xTranslation+l_xInc, l_yTranslation-l_yInc, l_zTranslation);
 				arrayUVDiffuseShadowsStatic[shadowsCount].Set(u, v);					arrayVerticesShadowsStatic[shadowsCount++].Set(l_xTranslation, l_yTranslation, l_zTranslation);
-				arrayUVDiffuseShadowsStatic[shadowsCount].Set(u+uvWidth, v);			arrayVerticesShadowsStatic[shadowsCount++].Set(l_xTranslation+l_xInc, l_yTranslation, l_zTranslation);
+				arrayUVDiffuseShadowsStatic[shadowsCount].Set(u+UV_WIDTH, v);			arrayVerticesShadowsStatic[shadowsCount++].Set(l_xTranslation+l_xInc, l_yTranslation, l_zTranslation);
 			}
 		}
         
