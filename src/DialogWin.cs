@@ -282,13 +282,13 @@ public class DialogWin : MonoBehaviour
         // Uses the theme layout name from the index rather than workingLayoutName, so the lookup
         // matches the names OnButtonPlayNextAuto uses.
         string layout = ThemeManager.Instance.GetThemeLayoutName(this.workingLayoutIndex);
-        int s = this._statisticsEvaluator.GetLayoutBestScore(theme, layout, StatisticEntry.Mode.MODE_SINGLE_PLAYER,
-                                                             StatisticEntry.State.STATE_WON, this.workingDifficulty);
-        int t = this._statisticsEvaluator.GetLayoutBestTime(theme, layout, StatisticEntry.Mode.MODE_SINGLE_PLAYER,
-                                                            StatisticEntry.State.STATE_WON, this.workingDifficulty);
+        int bestScore = this._statisticsEvaluator.GetLayoutBestScore(theme, layout, StatisticEntry.Mode.MODE_SINGLE_PLAYER,
+                                                                     StatisticEntry.State.STATE_WON, this.workingDifficulty);
+        int bestTime = this._statisticsEvaluator.GetLayoutBestTime(theme, layout, StatisticEntry.Mode.MODE_SINGLE_PLAYER,
+                                                                   StatisticEntry.State.STATE_WON, this.workingDifficulty);
 
         // A negative best score or time means no won game was found and is shown as no data.
-        this.layoutDataManager.UpdatePlayerScoreAndTime(s, t);
+        this.layoutDataManager.UpdatePlayerScoreAndTime(bestScore, bestTime);
     }
 
     // ------------------------------------------------------------------------

@@ -329,20 +329,20 @@ public sealed class ThemeManager : MonoBehaviour
     /// </summary>
     public int GetThemeLayoutIndex(string p_layoutName)
     {
-        int l = -1;
+        int index = -1;
         if (themeCache != null)
         {
-            List<Pair<string, string>> lap = themeCache.GetLayouts();
-            for (int i = 0, imax = lap.Count; i < imax; ++i)
+            List<Pair<string, string>> layouts = themeCache.GetLayouts();
+            for (int i = 0, imax = layouts.Count; i < imax; ++i)
             {
-                if (lap[i].First == p_layoutName)
+                if (layouts[i].First == p_layoutName)
                 {
-                    l = i;
+                    index = i;
                     break;
                 }
             }
         }
-        return l;
+        return index;
     }
 
     /// <summary>
