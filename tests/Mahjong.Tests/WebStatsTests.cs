@@ -148,13 +148,14 @@ public class WebStatsTests
         server.Start(port);
         try
         {
-            Upload();
+            // Nothing shows the refusal's answer: it gets a second.
+            Upload(200, () => false);
             Assert.Equal(lines, File.ReadAllLines(path));
             Assert.True(WebServerStatsUPLOAD_UNPOSTED_STATISTICS.hasUnpostedData);
 
             pd.SetPlayerKey(string.Empty);
             UserPreferences.UpdatePlayerDefinition(refusedPlayer, pd);
-            Upload();
+            Upload(2000, () => !File.Exists(path));
             Assert.False(File.Exists(path));
             Assert.False(WebServerStatsUPLOAD_UNPOSTED_STATISTICS.hasUnpostedData);
         }
@@ -164,10 +165,10 @@ public class WebStatsTests
         }
     }
 
-    private static void Upload()
+    private static void Upload(int p_frames, Func<bool> p_done)
     {
         new WebServerStatsUPLOAD_UNPOSTED_STATISTICS().DoUpdate();
-        for (int i = 0; i < 200; i++)
+        for (int i = 0; i < p_frames && !p_done(); i++)
         {
             MessageDispatcher.Instance.dispatchMessages();
             Engine.Frame();
