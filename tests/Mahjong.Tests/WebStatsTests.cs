@@ -39,13 +39,18 @@ public class WebStatsTests
     private static WebServerStatsUsingPlayer.State? RunUntilDone(WebServerStatsUsingPlayer p_request, Func<WebServerStatsUsingPlayer.State?> p_state)
     {
         p_request.DoUpdate();
-        for (int i = 0; i < 1000 && p_state() == null; i++)
+        RunFrames(1000, () => p_state() != null);
+        return p_state();
+    }
+
+    private static void RunFrames(int p_frames, Func<bool> p_done)
+    {
+        for (int i = 0; i < p_frames && !p_done(); i++)
         {
             MessageDispatcher.Instance.dispatchMessages();
             Engine.Frame();
             Thread.Sleep(5);
         }
-        return p_state();
     }
 
     private static StatisticEntry Won(string p_theme, int p_score, int p_time)
@@ -168,11 +173,6 @@ public class WebStatsTests
     private static void Upload(int p_frames, Func<bool> p_done)
     {
         new WebServerStatsUPLOAD_UNPOSTED_STATISTICS().DoUpdate();
-        for (int i = 0; i < p_frames && !p_done(); i++)
-        {
-            MessageDispatcher.Instance.dispatchMessages();
-            Engine.Frame();
-            Thread.Sleep(5);
-        }
+        RunFrames(p_frames, p_done);
     }
 }
